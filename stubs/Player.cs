@@ -18,7 +18,6 @@ namespace UnityEngine
         public const float FrameTime = 0.02f;
 
         internal static List<Transform> roots = new List<Transform>();
-        internal static bool quitting;
 
         private static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         private static readonly List<(MonoBehaviour behaviour, string method, float due)> invokes = new List<(MonoBehaviour, string, float)>();
@@ -28,10 +27,7 @@ namespace UnityEngine
 
         public static string SceneName { get; private set; }
 
-        public static bool HasQuit
-        {
-            get { return quitting; }
-        }
+        public static bool HasQuit { get; internal set; }
 
         public static void AddScene(string name, Action build)
         {
@@ -43,7 +39,7 @@ namespace UnityEngine
         /// </summary>
         public static void Begin(string firstScene)
         {
-            quitting = false;
+            HasQuit = false;
             LoadScene(firstScene);
         }
 
@@ -52,7 +48,7 @@ namespace UnityEngine
             Begin(firstScene);
             output.WriteLine(Screen());
             string line;
-            while (!quitting && (line = input.ReadLine()) != null)
+            while (!HasQuit && (line = input.ReadLine()) != null)
             {
                 if (line.Trim().Length > 0) output.WriteLine(Execute(line));
             }
@@ -72,7 +68,7 @@ namespace UnityEngine
             {
                 if (!float.TryParse(argument, NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds) || seconds < 0f)
                     return "Not a number of seconds: '" + argument + "'";
-                for (int i = (int)Math.Round(seconds / FrameTime); i > 0 && !quitting; i--) RunFrame(null);
+                for (int i = (int)Math.Round(seconds / FrameTime); i > 0 && !HasQuit; i--) RunFrame(null);
                 return Screen();
             }
             if (command != "click" && command != "hover" && command != "leave")
@@ -183,7 +179,6 @@ namespace UnityEngine
         private static void RunFrame(Action input)
         {
             frame++;
-            Time.deltaTime = FrameTime;
             Time.time = frame * FrameTime;
             StartBehaviours();
             if (input != null) input();

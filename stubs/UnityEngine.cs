@@ -250,7 +250,10 @@ namespace UnityEngine
     public static class Time
     {
         public static float time { get; internal set; }
-        public static float deltaTime { get; internal set; }
+        public static float deltaTime
+        {
+            get { return Player.FrameTime; }
+        }
     }
 
     public static class Random
@@ -338,7 +341,7 @@ namespace UnityEngine
     {
         public static void Quit()
         {
-            Player.quitting = true;
+            Player.HasQuit = true;
         }
     }
 
