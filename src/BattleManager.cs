@@ -345,8 +345,8 @@ public class BattleManager : MonoBehaviour
         // is not left on an empty situation panel.
         if (situationDatabase == null || situationDatabase.Count == 0)
         {
-            dialogueText.text = "Databáze situací je prázdná!";
             ShowMainPhase();
+            dialogueText.text = "Databáze situací je prázdná!";
             return;
         }
 
