@@ -74,9 +74,11 @@ public class BattleTests : GameTest
         Assert.Equal("Výdrž: " + (70 + situation.choiceA.vydrzCost) + "%", Text("vydrzText"));
         Do("wait 2.5");
         Assert.StartsWith("[2/3] ", Text("dialogueText"));
-        Do("click optionABtn", "wait 2.5");
+
+        // Three honest choices of -25 would outrun the 70 stamina; the dodging ones never cost more than 5.
+        Do("click optionCBtn", "wait 2.5");
         Assert.StartsWith("[3/3] ", Text("dialogueText"));
-        Do("click optionABtn", "wait 2.5");
+        Do("click optionCBtn", "wait 2.5");
         Assert.True(Shown("mainActionPanel") && Interactable("zapusobitBtn"));
         Assert.False(Shown("situationPanel"));
         Assert.Equal("Paní učitelka sleduje třídu. Jakou strategii zvolíš?", Text("dialogueText"));
