@@ -47,12 +47,12 @@ public class MaturitaStageBar : MonoBehaviour
         maturitaPercent = Mathf.Clamp(maturitaPercent, 0, 100);
         targetFill = maturitaPercent / 100f;
 
-        int fillIndex = GetStageIndex(maturitaPercent);
+        int stageIndex = GetStageIndex(maturitaPercent);
 
         // An empty stages array gives index 0, which this length check skips.
-        if (stageLabel != null && stages.Length > fillIndex)
+        if (stageLabel != null && stages.Length > stageIndex)
         {
-            stageLabel.text = stages[fillIndex].displayName;
+            stageLabel.text = stages[stageIndex].displayName;
         }
     }
 
