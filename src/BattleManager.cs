@@ -387,8 +387,7 @@ public class BattleManager : MonoBehaviour
         btn.onClick.RemoveAllListeners();
         // Captures the choice for this round, so a click runs the one shown when the button was
         // set up.
-        ActionChoice selectedChoice = choice;
-        btn.onClick.AddListener(() => ExecuteChoice(selectedChoice));
+        btn.onClick.AddListener(() => ExecuteChoice(choice));
     }
 
     private void ExecuteChoice(ActionChoice choice)
