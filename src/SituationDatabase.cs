@@ -32,7 +32,7 @@ public class SituationDatabase : MonoBehaviour
         {
             // The message is in Czech like the in-game texts; keep it searchable in the log if it
             // is reworded.
-            UnityEngine.Debug.LogError("SituationDatabase: BattleManager nebyl na scéně nalezen!");
+            Debug.LogError("SituationDatabase: BattleManager nebyl na scéně nalezen!");
         }
     }
 
